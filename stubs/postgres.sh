@@ -4,7 +4,7 @@
 set -e
 bin=$(ls -d /usr/lib/postgresql/*/bin 2>/dev/null | sort -V | tail -n 1)
 if [ ! -x "$bin/initdb" ]; then
-    apt-get update -q && apt-get install -yq postgresql
+    apt-get update -q && DEBIAN_FRONTEND=noninteractive apt-get install -yq postgresql
     bin=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -n 1)
 fi
 data="${TMPDIR:-/tmp}/scheduler-postgres"
