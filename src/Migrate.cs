@@ -1,4 +1,3 @@
-using System;
 using System.Data.Entity.Migrations;
 using System.Linq;
 
@@ -23,7 +22,7 @@ namespace Obravel.Scheduler.DAL
         protected static void RunMigrations<T>()
             where T : DbMigrationsConfiguration, new()
         {
-            var migrator = new DbMigrator(Activator.CreateInstance<T>());
+            var migrator = new DbMigrator(new T());
 
             // When nothing is pending, Update is skipped, so a database that is up to date is not
             // touched.

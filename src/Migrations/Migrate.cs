@@ -1,4 +1,3 @@
-using System;
 using System.Data.Entity.Migrations;
 using System.Linq;
 
@@ -24,7 +23,7 @@ namespace Obravel.Scheduler.DAL.Migrations
         protected static void RunMigrations<T>()
             where T : DbMigrationsConfiguration, new()
         {
-            var migrator = new DbMigrator(Activator.CreateInstance<T>());
+            var migrator = new DbMigrator(new T());
 
             if (migrator.GetPendingMigrations().Any())
             {
