@@ -104,7 +104,7 @@ namespace Obravel.Scheduler.DAL.Services
         /// <summary>
         /// Request to get jobs that conform to the parameters
         /// </summary>
-        public static IQueryable<Job> Query(ISchedulerContext context, short? type = default(short?), short? subType = default(short?), JobPriority? priority = default(JobPriority?), JobStatus? status = default(JobStatus?))
+        public static IQueryable<Job> Query(ISchedulerContext context, short? type = null, short? subType = null, JobPriority? priority = null, JobStatus? status = null)
         {
             IQueryable<Job> jobs = context.Jobs;
 
